@@ -477,7 +477,10 @@ namespace CalmeVik.GBMMS.Register
 
         private void lklCalmeVik_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            Process.Start(lklCalmeVik.Text);
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+                Process.Start("xdg-open", "http://" + lklCalmeVik.Text);
+            else
+                Process.Start(lklCalmeVik.Text);
         }
     }
 }
