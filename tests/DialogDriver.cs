@@ -59,6 +59,7 @@ namespace CalmeVik.GBMMS.Register.Tests
                     if (form != Dialog && form.Visible)
                     {
                         captions.Add(form.Text);
+                        TypeFullPath(form);
                         form.AcceptButton.PerformClick();
                         break;
                     }
@@ -68,6 +69,17 @@ namespace CalmeVik.GBMMS.Register.Tests
             Find<Button>(button).PerformClick();
             timer.Stop();
             return captions;
+        }
+
+        //文件对话框：像用户一样键入当前目录下文件的完整路径
+        static void TypeFullPath(Control parent)
+        {
+            foreach (Control control in parent.Controls)
+            {
+                if (control is ComboBox && control.Text.EndsWith(".RCK"))
+                    control.Text = Path.GetFullPath(control.Text);
+                TypeFullPath(control);
+            }
         }
 
         public void Dispose()
