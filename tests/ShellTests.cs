@@ -47,7 +47,6 @@ namespace CalmeVik.GBMMS.Register.Tests
         public void LinkOpensAddressInBrowser()
         {
             Directory.CreateDirectory("bin");
-            File.Delete(Path.Combine("bin", "xdg-open"));
             Recorder(Path.Combine("bin", "xdg-open"));
             string path = Environment.GetEnvironmentVariable("PATH");
             Environment.SetEnvironmentVariable("PATH", Path.GetFullPath("bin") + ":" + path);
