@@ -108,8 +108,7 @@ namespace CalmeVik.GBMMS.Register
 
                 //计算机码
                 KeyCode register = new KeyCode();
-                string COde = string.Format("{0}-{1}-{2}-{3}", txtCode1.Text, txtCode2.Text, txtCode3.Text, txtCode4.Text);
-                RegisterInfo.Code = COde;
+                RegisterInfo.Code = string.Format("{0}-{1}-{2}-{3}", txtCode1.Text, txtCode2.Text, txtCode3.Text, txtCode4.Text);
 
                 VerificationInfo info = null;
                 try
@@ -232,8 +231,7 @@ namespace CalmeVik.GBMMS.Register
 
                 //计算机码
                 KeyCode register = new KeyCode();
-                string COde = string.Format("{0}-{1}-{2}-{3}", txtCode1.Text, txtCode2.Text, txtCode3.Text, txtCode4.Text);
-                RegisterInfo.Code = COde;
+                RegisterInfo.Code = string.Format("{0}-{1}-{2}-{3}", txtCode1.Text, txtCode2.Text, txtCode3.Text, txtCode4.Text);
 
                 VerificationInfo info = null;
                 try
