@@ -35,8 +35,8 @@ namespace CalmeVik.GBMMS.Register
         private System.Windows.Forms.Label lblRegisterUser;
         private System.Windows.Forms.Label lblPhone;
         private System.Windows.Forms.Label lblRegisterDrugstore;
-        private System.Windows.Forms.Label lblResgiserAddress;
-        private System.Windows.Forms.Label lblResgiserMailCode;
+        private System.Windows.Forms.Label lblRegisterAddress;
+        private System.Windows.Forms.Label lblRegisterMailCode;
         private System.Windows.Forms.TextBox txtRegisterDrugstore;
         private System.Windows.Forms.TextBox txtRegisterAddress;
         private System.Windows.Forms.TextBox txtDiskCode;
@@ -104,8 +104,8 @@ namespace CalmeVik.GBMMS.Register
             this.lblRegisterUser = new System.Windows.Forms.Label();
             this.lblPhone = new System.Windows.Forms.Label();
             this.lblRegisterDrugstore = new System.Windows.Forms.Label();
-            this.lblResgiserAddress = new System.Windows.Forms.Label();
-            this.lblResgiserMailCode = new System.Windows.Forms.Label();
+            this.lblRegisterAddress = new System.Windows.Forms.Label();
+            this.lblRegisterMailCode = new System.Windows.Forms.Label();
             this.txtRegisterDrugstore = new System.Windows.Forms.TextBox();
             this.txtRegisterAddress = new System.Windows.Forms.TextBox();
             this.txtDiskCode = new System.Windows.Forms.TextBox();
@@ -229,8 +229,8 @@ namespace CalmeVik.GBMMS.Register
             this.gpbUserInfo.Controls.Add(this.lblRegisterUser);
             this.gpbUserInfo.Controls.Add(this.lblPhone);
             this.gpbUserInfo.Controls.Add(this.lblRegisterDrugstore);
-            this.gpbUserInfo.Controls.Add(this.lblResgiserAddress);
-            this.gpbUserInfo.Controls.Add(this.lblResgiserMailCode);
+            this.gpbUserInfo.Controls.Add(this.lblRegisterAddress);
+            this.gpbUserInfo.Controls.Add(this.lblRegisterMailCode);
             this.gpbUserInfo.Controls.Add(this.txtRegisterDrugstore);
             this.gpbUserInfo.Controls.Add(this.txtRegisterAddress);
             this.gpbUserInfo.Controls.Add(this.txtDiskCode);
@@ -435,23 +435,23 @@ namespace CalmeVik.GBMMS.Register
             this.lblRegisterDrugstore.TabIndex = 1;
             this.lblRegisterDrugstore.Text = "药店名称";
             // 
-            // lblResgiserAddress
+            // lblRegisterAddress
             // 
-            this.lblResgiserAddress.AutoSize = true;
-            this.lblResgiserAddress.Location = new System.Drawing.Point(30, 211);
-            this.lblResgiserAddress.Name = "lblResgiserAddress";
-            this.lblResgiserAddress.Size = new System.Drawing.Size(29, 12);
-            this.lblResgiserAddress.TabIndex = 2;
-            this.lblResgiserAddress.Text = "地址";
+            this.lblRegisterAddress.AutoSize = true;
+            this.lblRegisterAddress.Location = new System.Drawing.Point(30, 211);
+            this.lblRegisterAddress.Name = "lblRegisterAddress";
+            this.lblRegisterAddress.Size = new System.Drawing.Size(29, 12);
+            this.lblRegisterAddress.TabIndex = 2;
+            this.lblRegisterAddress.Text = "地址";
             // 
-            // lblResgiserMailCode
+            // lblRegisterMailCode
             // 
-            this.lblResgiserMailCode.AutoSize = true;
-            this.lblResgiserMailCode.Location = new System.Drawing.Point(30, 179);
-            this.lblResgiserMailCode.Name = "lblResgiserMailCode";
-            this.lblResgiserMailCode.Size = new System.Drawing.Size(29, 12);
-            this.lblResgiserMailCode.TabIndex = 3;
-            this.lblResgiserMailCode.Text = "邮编";
+            this.lblRegisterMailCode.AutoSize = true;
+            this.lblRegisterMailCode.Location = new System.Drawing.Point(30, 179);
+            this.lblRegisterMailCode.Name = "lblRegisterMailCode";
+            this.lblRegisterMailCode.Size = new System.Drawing.Size(29, 12);
+            this.lblRegisterMailCode.TabIndex = 3;
+            this.lblRegisterMailCode.Text = "邮编";
             // 
             // txtRegisterDrugstore
             // 

@@ -13,7 +13,7 @@ namespace CalmeVik.GBMMS.Register
         const string fileRegisterInfo = "DiskDrive.dll";
         const string verificationFile = "WinActive.dll";
         int errCount = 0;
-        string fileName = "", valiedFile = "";
+        string fileName = "", validFile = "";
 
         private Credentials calmevikCred;
 
@@ -29,7 +29,7 @@ namespace CalmeVik.GBMMS.Register
             calmevikCred.PIN = "PIN_PLACEHOLDER";
             txtDiskCode.Text = KeyCode.GetCodes(90909);
             fileName = DataBaseInfo.GetSysPath() + fileRegisterInfo;
-            valiedFile = DataBaseInfo.GetSysPath() + verificationFile;
+            validFile = DataBaseInfo.GetSysPath() + verificationFile;
             ShowData(); //刷新数据
         }
 
@@ -129,7 +129,7 @@ namespace CalmeVik.GBMMS.Register
                     MakeFile.ArchivesID = info.ArchivesID;
                     MakeFile.State = info.State.ToString();
                     MakeFile.ValidDate = info.ValidDate.ToString("yyyy-MM-dd");
-                    MakeFile.Write(valiedFile, SecurityDES.GetYearBytes(""));
+                    MakeFile.Write(validFile, SecurityDES.GetYearBytes(""));
 
                     ShowData(); //刷新数据
 
@@ -249,7 +249,7 @@ namespace CalmeVik.GBMMS.Register
                     MakeFile.ArchivesID = info.ArchivesID;
                     MakeFile.State = info.State.ToString();
                     MakeFile.ValidDate = info.ValidDate.ToString("yyyy-MM-dd");
-                    MakeFile.Write(valiedFile, SecurityDES.GetYearBytes(""));
+                    MakeFile.Write(validFile, SecurityDES.GetYearBytes(""));
                     RegisterInfo.Write(fileName);
 
                     ShowData(); //刷新数据
@@ -337,9 +337,9 @@ namespace CalmeVik.GBMMS.Register
                 }
             }
             //档案号、状态
-            if (File.Exists(this.valiedFile))
+            if (File.Exists(this.validFile))
             {
-                MakeFile.Read(valiedFile, SecurityDES.GetYearBytes(""));
+                MakeFile.Read(validFile, SecurityDES.GetYearBytes(""));
                 txtArchivesID.Text = MakeFile.ArchivesID;
                 txtState.Text = this.ToState(MakeFile.State);
             }
@@ -428,7 +428,7 @@ namespace CalmeVik.GBMMS.Register
                         MakeFile.ArchivesID = user.ArchivesID;
                         MakeFile.State = user.State;
                         MakeFile.ValidDate = user.ValidDate;
-                        MakeFile.Write(this.valiedFile, SecurityDES.GetYearBytes(""));
+                        MakeFile.Write(this.validFile, SecurityDES.GetYearBytes(""));
                         Close();
                     }
                     else
