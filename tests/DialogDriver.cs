@@ -59,7 +59,7 @@ namespace CalmeVik.GBMMS.Register.Tests
                     if (form != Dialog && form.Visible)
                     {
                         captions.Add(form.Text);
-                        TypeFullPath(form);
+                        OpenCurrentFolder(form, form);
                         form.AcceptButton.PerformClick();
                         break;
                     }
@@ -71,14 +71,19 @@ namespace CalmeVik.GBMMS.Register.Tests
             return captions;
         }
 
-        //文件对话框：像用户一样键入当前目录下文件的完整路径
-        static void TypeFullPath(Control parent)
+        //文件对话框：像用户一样先键入当前目录并打开，不论它从哪个目录开始
+        static void OpenCurrentFolder(Form dialog, Control parent)
         {
             foreach (Control control in parent.Controls)
             {
                 if (control is ComboBox && control.Text.EndsWith(".RCK"))
-                    control.Text = Path.GetFullPath(control.Text);
-                TypeFullPath(control);
+                {
+                    string file = control.Text;
+                    control.Text = Environment.CurrentDirectory;
+                    dialog.AcceptButton.PerformClick();
+                    control.Text = file;
+                }
+                OpenCurrentFolder(dialog, control);
             }
         }
 
